@@ -1,0 +1,20 @@
+using UnityEngine;
+using InControl;
+
+public class DriverController : MonoBehaviour
+{
+    public static DriverController Instance;
+    DriverArm[] DriverArms;
+    public float Direction;
+    public bool Button1;
+
+    void Awake()
+    {
+        // Each Awake overwrites Instance, so the last DriverController to wake is the one kept.
+        Instance = this;
+        DontDestroyOnLoad(this.gameObject);
+        // Passing true includes arms on inactive children.
+        DriverArms = GetComponentsInChildren<DriverArm>(true);
+        Debug.Log("Found " + DriverArms.Length + " Arms!");
+    }
+}
