@@ -66,12 +66,11 @@ public class P2TentacleControls : MonoBehaviour
         {
             // invertY flips both the up and the down push, so up and down stay opposite each
             // other.
-            leftTentacleRigid.AddForce(-upDir * (invertY ? -1 : 1) * Actions.Down.Value * armStrengthLR);
+            leftTentacleRigid.AddForce(-upDir * (invertY ? -1 : 1) * Actions.Down.Value * armStrengthUpDown);
         }
         if (Actions.Up.Value > 0.1f)
         {
-            // Up and down also use armStrengthLR.
-            leftTentacleRigid.AddForce(upDir * (invertY ? -1 : 1) * Actions.Up.Value * armStrengthLR);
+            leftTentacleRigid.AddForce(upDir * (invertY ? -1 : 1) * Actions.Up.Value * armStrengthUpDown);
         }
         if (Actions.RLeft.Value > 0.1f)
         {
@@ -83,11 +82,11 @@ public class P2TentacleControls : MonoBehaviour
         }
         if (Actions.RDown.Value > 0.1f)
         {
-            rightTentacleRigid.AddForce(-upDir * (invertY ? -1 : 1) * Actions.RDown.Value * armStrengthLR);
+            rightTentacleRigid.AddForce(-upDir * (invertY ? -1 : 1) * Actions.RDown.Value * armStrengthUpDown);
         }
         if (Actions.RUp.Value > 0.1f)
         {
-            rightTentacleRigid.AddForce(upDir * (invertY ? -1 : 1) * Actions.RUp.Value * armStrengthLR);
+            rightTentacleRigid.AddForce(upDir * (invertY ? -1 : 1) * Actions.RUp.Value * armStrengthUpDown);
         }
     }
 }
