@@ -133,23 +133,23 @@ public static class Program
         {
             tokens.RemoveAt(tokens.Count - 1);
         }
+        Input.heldKeys.Clear();
+        foreach (var pad in pads)
+        {
+            pad.Values.Clear();
+        }
+        foreach (var token in tokens.Where(t => !t.Contains(':')))
+        {
+            Input.heldKeys.Add(Enum.Parse<KeyCode>(token));
+        }
+        foreach (var token in tokens.Where(t => t.StartsWith("pad")))
+        {
+            var control = token.Split(':', '=');
+            var value = control.Length > 2 ? float.Parse(control[2], System.Globalization.CultureInfo.InvariantCulture) : 1;
+            pads.First(p => p.Name == control[0]).Values[Enum.Parse<InputControlType>(control[1])] = value;
+        }
         for (var i = 0; i < Math.Max(times, 1); i++)
         {
-            Input.heldKeys.Clear();
-            foreach (var pad in pads)
-            {
-                pad.Values.Clear();
-            }
-            foreach (var token in tokens.Where(t => !t.Contains(':')))
-            {
-                Input.heldKeys.Add(Enum.Parse<KeyCode>(token));
-            }
-            foreach (var token in tokens.Where(t => t.StartsWith("pad")))
-            {
-                var control = token.Split(':', '=');
-                var value = control.Length > 2 ? float.Parse(control[2], System.Globalization.CultureInfo.InvariantCulture) : 1;
-                pads.First(p => p.Name == control[0]).Values[Enum.Parse<InputControlType>(control[1])] = value;
-            }
             InputManager.Update();
             Touch("left", leftArm, tokens);
             Touch("right", rightArm, tokens);
@@ -190,7 +190,7 @@ public static class Program
             "velR=" + V(rightArm.GetComponent<Rigidbody>().velocity),
             "springR=" + rightArm.GetComponent<SpringJoint>().spring,
             "motor=" + music.Find("MotorSFX").GetComponent<AudioSource>().isPlaying,
-            "bgm=" + music.Find("BGM").GetComponent<AudioSource>().volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture),
+            "bgm=" + FormattableString.Invariant($"{music.Find("BGM").GetComponent<AudioSource>().volume:0.00}"),
             "explosion=" + music.Find("Explosion").GetComponent<AudioSource>().isPlaying,
             "tipL=" + V(leftTip.transform.position),
             "tipR=" + V(rightTip.transform.position),

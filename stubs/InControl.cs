@@ -117,7 +117,7 @@ namespace InControl
 
     public class PlayerAction
     {
-        readonly List<Key> keys = new List<Key>();
+        readonly List<KeyCode> keys = new List<KeyCode>();
         readonly List<InputControlType> controls = new List<InputControlType>();
         float lastValue;
 
@@ -132,7 +132,7 @@ namespace InControl
 
         public void AddDefaultBinding(Key key)
         {
-            keys.Add(key);
+            keys.Add(System.Enum.Parse<KeyCode>(key.ToString()));
         }
 
         public void AddDefaultBinding(InputControlType control)
@@ -143,7 +143,7 @@ namespace InControl
         internal void Update(bool readKeys, InputDevice device)
         {
             lastValue = Value;
-            var keyValue = readKeys && keys.Any(k => Input.GetKey(System.Enum.Parse<KeyCode>(k.ToString()))) ? 1 : 0;
+            var keyValue = readKeys && keys.Any(Input.GetKey) ? 1 : 0;
             Value = controls.Select(c => device?.GetValue(c) ?? 0).Append(keyValue).Max();
         }
     }

@@ -329,7 +329,7 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
-            foreach (var behaviour in Behaviours().Where(b => !b.started))
+            foreach (var behaviour in Object.FindObjectsOfType<MonoBehaviour>().Where(b => !b.started))
             {
                 behaviour.started = true;
                 behaviour.Message("Start");
@@ -340,14 +340,10 @@ namespace UnityEngine
                 body.transform.position += body.velocity * Time.deltaTime;
             }
             Send("Update");
-            foreach (var coroutine in coroutines.ToArray())
+            foreach (var coroutine in coroutines.Where(c => c.owner.destroyed || Time.time + Time.deltaTime / 2 >= c.resumeAt).ToArray())
             {
                 coroutines.Remove(coroutine);
-                if (coroutine.owner.destroyed)
-                    continue;
-                if (Time.time + Time.deltaTime / 2 < coroutine.resumeAt)
-                    coroutines.Add(coroutine);
-                else
+                if (!coroutine.owner.destroyed)
                     Resume(coroutine.owner, coroutine.routine);
             }
             SceneManagement.SceneManager.LoadPending();
@@ -360,18 +356,13 @@ namespace UnityEngine
             if (routine.MoveNext())
             {
                 var wait = routine.Current as WaitForSeconds;
-                coroutines.Add((owner, routine, Time.time + (wait?.seconds ?? 0)));
+                coroutines.Add((owner, routine, Time.time + (wait?.seconds ?? Time.deltaTime)));
             }
-        }
-
-        static List<MonoBehaviour> Behaviours()
-        {
-            return Object.FindObjectsOfType<MonoBehaviour>().ToList();
         }
 
         static void Send(string message)
         {
-            foreach (var behaviour in Behaviours().Where(b => b.started))
+            foreach (var behaviour in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.started))
             {
                 behaviour.Message(message);
             }
