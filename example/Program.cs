@@ -170,7 +170,7 @@ public static class Program
         }
         else if (touching.Remove(side))
         {
-            arm.gameObject.SendMessage("OnTriggerExit");
+            arm.gameObject.SendMessage("OnTriggerExit", buttonCollider);
         }
     }
 

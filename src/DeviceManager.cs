@@ -59,6 +59,8 @@ public class DeviceManager : MonoBehaviour
     void OnDisable()
     {
         Navigator.Destroy();
+        KeyboardListener.Destroy();
+        ControllerListenener.Destroy();
         Reset();
     }
 
@@ -93,6 +95,7 @@ public class DeviceManager : MonoBehaviour
             {
                 var navigatorController = PlayerActions.ControllerBindings();
                 navigatorController.Device = device;
+                Navigator.Destroy();
                 Navigator = navigatorController;
             }
 
@@ -110,6 +113,7 @@ public class DeviceManager : MonoBehaviour
             {
                 var navigatorKeyboard = PlayerActions.KeyboardBindings();
                 navigatorKeyboard.Device = null;
+                Navigator.Destroy();
                 Navigator = navigatorKeyboard;
             }
 

@@ -141,9 +141,12 @@ public class DriverArm : MonoBehaviour
         otherBody = other.GetComponent<Rigidbody>();
     }
 
-    void OnTriggerExit()
+    void OnTriggerExit(Collider other)
     {
-        otherBody = null;
+        if (otherBody == other.GetComponent<Rigidbody>())
+        {
+            otherBody = null;
+        }
     }
 
     void MoveArmPhysics(PlayerTwoAxisAction Direction)
@@ -205,9 +208,9 @@ public class DriverArm : MonoBehaviour
         // Stick Y is negated, so pushing the stick up gives negative local y.
         Force.y += force * -Direction.Y * Time.deltaTime;
 
-        // forceMax caps each axis from above only.
-        Force.x = Mathf.Min(Force.x, forceMax);
-        Force.y = Mathf.Min(Force.y, forceMax);
+        // forceMax caps each axis in both directions.
+        Force.x = Mathf.Clamp(Force.x, -forceMax, forceMax);
+        Force.y = Mathf.Clamp(Force.y, -forceMax, forceMax);
 
         Body.velocity = Force;
 
@@ -270,8 +273,8 @@ public class DriverArm : MonoBehaviour
         Force.x += force * Direction.X * Time.deltaTime;
         Force.y += force * -Direction.Y * Time.deltaTime;
 
-        Force.x = Mathf.Min(Force.x, forceMax);
-        Force.y = Mathf.Min(Force.y, forceMax);
+        Force.x = Mathf.Clamp(Force.x, -forceMax, forceMax);
+        Force.y = Mathf.Clamp(Force.y, -forceMax, forceMax);
 
         // Moves the transform directly by a tenth of Force, without physics.
         Position += Force * 0.1f;

@@ -10,7 +10,11 @@ public class DriverController : MonoBehaviour
 
     void Awake()
     {
-        // Each Awake overwrites Instance, so the last DriverController to wake is the one kept.
+        // The last DriverController to wake is the one kept; a copy kept from before a reload is destroyed.
+        if (Instance != null)
+        {
+            DestroyImmediate(Instance.gameObject);
+        }
         Instance = this;
         DontDestroyOnLoad(this.gameObject);
         // Passing true includes arms on inactive children.

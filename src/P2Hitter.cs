@@ -37,6 +37,7 @@ public class P2Hitter : MonoBehaviour
             else
             {
                 // With no second player, only the keyboard keys K, I, L and O trigger hits.
+                gameObject.transform.GetComponent<Animator>().SetBool("StartHitting", false);
                 HandleInputKeyboardOnly();
             }
         }

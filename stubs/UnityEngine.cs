@@ -229,7 +229,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public static float Min(float a, float b) => Math.Min(a, b);
+        public static float Clamp(float value, float min, float max) => Math.Max(min, Math.Min(value, max));
     }
 
     public static class Time

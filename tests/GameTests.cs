@@ -89,6 +89,7 @@ public class GameTests
         Program.Frame("Space");
         var status = Program.Frame("K I L O");
         Assert.All(new[] { "L1", "L2", "R1", "R2" }, b => Assert.Equal("True", Field(status, b)));
+        Assert.Equal("False", Field(Program.Frame(""), "L1"));
 
         Program.Frame("pad2:Action1");
         status = Program.Frame("pad2:LeftBumper pad2:RightBumper pad2:LeftTrigger=0.5 pad2:RightTrigger=0.1");
@@ -116,6 +117,7 @@ public class GameTests
         status = Program.Frame("x150");
         Assert.Equal("1", Field(status, "loads"));
         Assert.Single(Object.FindObjectsOfType<MusicManager>());
+        Assert.Single(Object.FindObjectsOfType<DriverController>());
         Assert.Equal("keyboard", Field(status, "players"));
     }
 
