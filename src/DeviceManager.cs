@@ -12,7 +12,7 @@ public class DeviceManager : MonoBehaviour
     static DeviceManager instance;
 
     PlayerActions KeyboardListener;
-    PlayerActions ControllerListenener;
+    PlayerActions ControllerListener;
 
     const int maxPlayers = 4;
 
@@ -53,14 +53,14 @@ public class DeviceManager : MonoBehaviour
     {
         Navigator = PlayerActions.KeyboardBindings();
         KeyboardListener = PlayerActions.KeyboardBindings();
-        ControllerListenener = PlayerActions.ControllerBindings();
+        ControllerListener = PlayerActions.ControllerBindings();
     }
 
     void OnDisable()
     {
         Navigator.Destroy();
         KeyboardListener.Destroy();
-        ControllerListenener.Destroy();
+        ControllerListener.Destroy();
         Reset();
     }
 
@@ -86,7 +86,7 @@ public class DeviceManager : MonoBehaviour
     {
         // The controller is checked before the keyboard, so if both are pressed in one frame, only
         // the controller is handled.
-        if (Listener(ControllerListenener))
+        if (Listener(ControllerListener))
         {
             // The navigator follows whichever controller was pressed last.
             var device = InputManager.ActiveDevice;
