@@ -16,9 +16,9 @@ public class MusicManager : MonoBehaviour
         {
             if (instance == null)
             {
-                var deviceManager = new GameObject("MusicManager");
-                instance = deviceManager.AddComponent<MusicManager>();
-                DontDestroyOnLoad(deviceManager);
+                var musicManager = new GameObject("MusicManager");
+                instance = musicManager.AddComponent<MusicManager>();
+                DontDestroyOnLoad(musicManager);
             }
 
             return instance;
